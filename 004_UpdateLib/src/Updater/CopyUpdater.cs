@@ -1,0 +1,51 @@
+using System;
+using System.IO;
+using Microsoft.Deployment.WindowsInstaller;
+using Microsoft.Deployment.WindowsInstaller.Package;
+
+namespace UpdateLib.Updater
+{
+  public static class CopyUpdater
+  {
+    public static void Update(string msiPath, string installPath)
+    {
+      using (InstallPackage package = new InstallPackage(msiPath, DatabaseOpenMode.ReadOnly))
+      {
+        package.WorkingDirectory = Path.GetDirectoryName(msiPath);
+        package.ExtractFiles();
+      }
+    }
+
+    private static void DirectoryCopy(string sourceDirName, string destDirName, bool copySubDirs)
+    {
+      var dir = new DirectoryInfo(sourceDirName);
+
+      if (!dir.Exists)
+      {
+        throw new DirectoryNotFoundException(
+          "Source directory does not exist or could not be found: "
+          + sourceDirName);
+      }
+
+      var dirs = dir.GetDirectories();
+      if (!Directory.Exists(destDirName))
+        Directory.CreateDirectory(destDirName);
+
+      var files = dir.GetFiles();
+      foreach (var file in files)
+      {
+        string temppath = Path.Combine(destDirName, file.Name);
+        file.CopyTo(temppath, true);
+      }
+
+      if (copySubDirs)
+      {
+        foreach (var subDir in dirs)
+        {
+          string temppath = Path.Combine(destDirName, subDir.Name);
+          DirectoryCopy(subDir.FullName, temppath, true);
+        }
+      }
+    }
+  }
+}

@@ -1,0 +1,35 @@
+using System.ComponentModel;
+using System.IO;
+using System.Net;
+
+namespace UpdateLib.Updater
+{
+  public class Downloader
+  {
+    private readonly WebClient webClient = new WebClient();
+    private string _msiPath;
+
+    public void StartDownload()
+    {
+      UpdateUtils.EnsureCleanDownloadFolder();
+      webClient.DownloadFileCompleted += WebClient_DownloadFileCompletedCopyUpdater;
+      _msiPath = Path.Combine(UpdateUtils.UpdateFolderPath, "TouchCastSetup.msi");
+      webClient.DownloadFileAsync(new System.Uri("https://download.fendelix.example/download/touchcast"), _msiPath);
+    }
+
+    private void WebClient_DownloadFileCompletedCopyUpdater(object sender, AsyncCompletedEventArgs e)
+    {
+      if (e.Cancelled || e.Error != null)
+        return;
+
+      try
+      {
+        var installPath = UpdateUtils.GetInstallPath();
+        CopyUpdater.Update(_msiPath, installPath);
+        UpdateUtils.Finalize = true;
+      }
+      catch (System.Exception)
+      { }
+    }
+  }
+}
