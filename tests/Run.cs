@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using Xunit;
 
 namespace Tests
@@ -18,6 +19,14 @@ namespace Tests
             var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(folder);
             return folder;
+        }
+
+        /// <summary>Waits up to ten seconds for the condition.</summary>
+        public static bool Until(Func<bool> condition)
+        {
+            for (var tries = 0; tries < 100 && !condition(); tries++)
+                Thread.Sleep(100);
+            return condition();
         }
 
         /// <summary>Starts mono with the exe beside the tests, waits for it and returns what it printed.</summary>

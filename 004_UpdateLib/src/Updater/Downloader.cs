@@ -14,7 +14,7 @@ namespace UpdateLib.Updater
       UpdateUtils.EnsureCleanDownloadFolder();
       webClient.DownloadFileCompleted += WebClient_DownloadFileCompletedCopyUpdater;
       _msiPath = Path.Combine(UpdateUtils.UpdateFolderPath, "TouchCastSetup.msi");
-      webClient.DownloadFileAsync(new System.Uri("https://download.fendelix.example/download/touchcast"), _msiPath);
+      webClient.DownloadFileAsync(new System.Uri(UpdateUtils.ServerAddress + "/download/touchcast"), _msiPath);
     }
 
     private void WebClient_DownloadFileCompletedCopyUpdater(object sender, AsyncCompletedEventArgs e)

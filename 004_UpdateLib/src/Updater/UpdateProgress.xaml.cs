@@ -25,7 +25,7 @@ namespace UpdateLib.Updater
     {
       webClient.DownloadProgressChanged += WebClient_DownloadProgressChanged;
       webClient.DownloadFileCompleted += WebClient_DownloadFileCompleted;
-      webClient.DownloadFileAsync(new System.Uri("https://download.fendelix.example/download/touchcast"), Path.Combine(UpdateUtils.UpdateFolderPath,"TouchCastSetup.msi"));
+      webClient.DownloadFileAsync(new System.Uri(UpdateUtils.ServerAddress + "/download/touchcast"), Path.Combine(UpdateUtils.UpdateFolderPath,"TouchCastSetup.msi"));
     }
 
     private void WebClient_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)

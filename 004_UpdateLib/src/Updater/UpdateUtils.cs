@@ -10,11 +10,12 @@ namespace UpdateLib.Updater
 {
   public static class UpdateUtils
   {
-    private const string _version = "https://download.fendelix.example/version/touchcast";
+    private static string _version => ServerAddress + "/version/touchcast";
 
     public static bool Finalize = false;
 
     public static Assembly MainAssembly = null;
+    public static string ServerAddress = "https://download.fendelix.example";
     public static readonly string VersionError = "-1.-1";
     public static string UpdateFolderPath { get; set; }
 
