@@ -62,6 +62,17 @@ namespace Tests
             Assert.False(UpdateCtrl.IsNewVersionAvailable());
         }
 
+        [Theory]
+        [InlineData("")]
+        [InlineData("<html>Not found</html>")]
+        public void AnAnswerThatIsNoVersionGivesTheVersionErrorAndNoUpdate(string answer)
+        {
+            _server.VersionAnswer = answer;
+
+            Assert.Equal("-1.-1", UpdateUtils.GetCurrentVersion());
+            Assert.False(UpdateCtrl.IsNewVersionAvailable());
+        }
+
         [Fact]
         public void SilentUpdateDownloadsTheInstaller()
         {

@@ -12,6 +12,7 @@ namespace Tests
         readonly HttpListener _listener = new HttpListener();
         public readonly string Address = "http://127.0.0.1:" + FreePort();
         public string Version = "1.0.0";
+        public string VersionAnswer;
         public readonly byte[] Installer = Encoding.ASCII.GetBytes("installer");
 
         public UpdateServer()
@@ -36,7 +37,7 @@ namespace Tests
             {
                 var context = await _listener.GetContextAsync();
                 var body = context.Request.Url.AbsolutePath == "/version/touchcast"
-                    ? Encoding.ASCII.GetBytes("{\"version\": \"" + Version + "\"}")
+                    ? Encoding.ASCII.GetBytes(VersionAnswer ?? "{\"version\": \"" + Version + "\"}")
                     : Installer;
                 context.Response.OutputStream.Write(body, 0, body.Length);
                 context.Response.Close();

@@ -103,13 +103,14 @@ namespace FinalizerG
                     {
                         sourceFile.CopyTo(Path.Combine(target.FullName, sourceFile.Name), overWriteFiles);
                     }
-                    catch (IOException)
+                    catch (IOException ex)
                     {
-                        // Probably because the program is already running, ignore it
+                        // Probably because the program is already running
+                        Log(ex.Message);
                     }
-                    catch (UnauthorizedAccessException)
+                    catch (UnauthorizedAccessException ex)
                     {
-                        // Do Nothing
+                        Log(ex.Message);
                     }
                 });
         }

@@ -19,6 +19,7 @@ namespace UpdateLib.Updater
 
     private void WebClient_DownloadFileCompletedCopyUpdater(object sender, AsyncCompletedEventArgs e)
     {
+      webClient.Dispose();
       if (e.Cancelled || e.Error != null)
         return;
 

@@ -128,13 +128,14 @@ namespace UpdateLib.Updater
     {
       try
       {
-        var wc = new WebClient();
+        using (var wc = new WebClient())
+        {
+          var reply = wc.DownloadString(_version);
 
-        var reply = wc.DownloadString(_version);
-
-        return JsonConvert.DeserializeObject<AppVersion>(reply).version ?? "0.0";
+          return JsonConvert.DeserializeObject<AppVersion>(reply).version ?? "0.0";
+        }
       }
-      catch (WebException)
+      catch (Exception)
       {
         return VersionError;
       }
