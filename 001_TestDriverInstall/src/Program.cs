@@ -12,35 +12,35 @@ namespace TestDriverInstall {
         const string DriverName = "\"hid\\vid_1b36&pid_0d11\"";
 
         public static void InstallDriver(bool removeOnly) {
-            var drivePQath = Path.Combine(Environment.GetFolderPath(
+            var productPath = Path.Combine(Environment.GetFolderPath(
                            Environment.SpecialFolder.ProgramFilesX86), "Fendelix TouchCast");
-            var driverPath = Path.Combine(drivePQath, "Win10Driver");
+            var driverPath = Path.Combine(productPath, "Win10Driver");
             var driverInf = Path.Combine(driverPath, "DisplayProxy.inf");
             var devconPath = Path.Combine(Path.Combine(driverPath, "x64"), "devcon.exe");
 
-            ProcessStartInfo start_step2 = new ProcessStartInfo(devconPath);
+            ProcessStartInfo installStartInfo = new ProcessStartInfo(devconPath);
 
             // "-r" lets devcon reboot the machine when the change needs one; the install uses the
             // .inf from the product folder.
-            start_step2.Arguments = string.Format("-r install \"{0}\" {1}", driverInf, DriverName);
-            start_step2.CreateNoWindow = true;
+            installStartInfo.Arguments = string.Format("-r install \"{0}\" {1}", driverInf, DriverName);
+            installStartInfo.CreateNoWindow = true;
             // Shell execute must be off for stdout and stderr to be redirected.
-            start_step2.UseShellExecute = false;
-            start_step2.RedirectStandardError = true;
-            start_step2.RedirectStandardOutput = true;
+            installStartInfo.UseShellExecute = false;
+            installStartInfo.RedirectStandardError = true;
+            installStartInfo.RedirectStandardOutput = true;
 
-            // first uinstall the device
-            ProcessStartInfo start_step5 = new ProcessStartInfo(devconPath);
+            // first uninstall the device
+            ProcessStartInfo removeStartInfo = new ProcessStartInfo(devconPath);
             // Removal runs first and is waited on, so the install below starts with no device node
             // left behind.
-            start_step5.Arguments = "-r remove " + DriverName;
-            start_step5.CreateNoWindow = true;
-            start_step5.UseShellExecute = false;
-            start_step5.RedirectStandardError = true;
-            start_step5.RedirectStandardOutput = true;
+            removeStartInfo.Arguments = "-r remove " + DriverName;
+            removeStartInfo.CreateNoWindow = true;
+            removeStartInfo.UseShellExecute = false;
+            removeStartInfo.RedirectStandardError = true;
+            removeStartInfo.RedirectStandardOutput = true;
 
             Process uninstallNode = new Process();
-            uninstallNode.StartInfo = start_step5;
+            uninstallNode.StartInfo = removeStartInfo;
             uninstallNode.OutputDataReceived += new DataReceivedEventHandler(CaptureOutput);
             uninstallNode.ErrorDataReceived += new DataReceivedEventHandler(CaptureError);
             uninstallNode.Start();
@@ -54,15 +54,15 @@ namespace TestDriverInstall {
             if (removeOnly)
                 return;
 
-            Process step2 = new Process();
-            step2.StartInfo = start_step2;
-            step2.OutputDataReceived += new DataReceivedEventHandler(CaptureOutput);
-            step2.ErrorDataReceived += new DataReceivedEventHandler(CaptureError);
+            Process installNode = new Process();
+            installNode.StartInfo = installStartInfo;
+            installNode.OutputDataReceived += new DataReceivedEventHandler(CaptureOutput);
+            installNode.ErrorDataReceived += new DataReceivedEventHandler(CaptureError);
 
-            step2.Start();
-            step2.BeginOutputReadLine();
-            step2.BeginErrorReadLine();
-            step2.WaitForExit();
+            installNode.Start();
+            installNode.BeginOutputReadLine();
+            installNode.BeginErrorReadLine();
+            installNode.WaitForExit();
         }
 
         static void CaptureOutput(object sender, DataReceivedEventArgs e) {
