@@ -31,10 +31,10 @@ namespace TouchCast.Interface
         {
             // Runs the native connect off the calling thread; being async void, the caller returns
             // before the connection exists.
-            await Task.Run((() =>
+            await Task.Run(() =>
             {
                 TouchCastInterface.Connect(this);
-            }));
+            });
         }
 
         /// <summary>

@@ -58,11 +58,11 @@ namespace TouchCast.Interface
         [DllImport("NativeLib.dll", EntryPoint = "disconnect_device", CallingConvention = CallingConvention.Cdecl)]
         public static extern void disconnect_device();
         [DllImport("NativeLib.dll", EntryPoint = "StartSendingCapture", CallingConvention = CallingConvention.Cdecl)]
-        public static extern void StartSendingCapture(bool inlcudeAudio);
+        public static extern void StartSendingCapture(bool includeAudio);
         [DllImport("NativeLib.dll", EntryPoint = "swap_full_screen_display", CallingConvention = CallingConvention.Cdecl)]
         public static extern void swap_full_screen_display();
         [DllImport("NativeLib.dll", EntryPoint = "resolution_changed", CallingConvention = CallingConvention.Cdecl)]
-        public static extern void resolution_changed(bool inlcludeAudio);
+        public static extern void resolution_changed(bool includeAudio);
         [DllImport("NativeLib.dll", EntryPoint = "mirror", CallingConvention = CallingConvention.Cdecl)]
         public static extern void mirror();
         [DllImport("NativeLib.dll", EntryPoint = "connect_only", CallingConvention = CallingConvention.Cdecl)]
@@ -199,7 +199,7 @@ namespace TouchCast.Interface
         /// Devices are deduplicated by IP address only; a second report for a known address is
         /// ignored even if its name changed, so the first name seen is kept.
         /// </summary>
-        public static void AddDevice(DeviceFinderData vm)
+        public static void AddDevice(DeviceFinderData deviceData)
         {
             bool hasDevice = false;
             if (FinderData.Count > 0)
@@ -208,7 +208,7 @@ namespace TouchCast.Interface
                 // the enumerator.
                 foreach (DeviceFinderData finderData in FinderData.ToArray())
                 {
-                    if (finderData.ipAddr == vm.ipAddr)
+                    if (finderData.ipAddr == deviceData.ipAddr)
                     {
                         hasDevice = true;
                         break;
@@ -218,7 +218,7 @@ namespace TouchCast.Interface
 
             if (!hasDevice)
             {
-                FinderData.Add(vm);
+                FinderData.Add(deviceData);
             }
         }
 
@@ -249,10 +249,10 @@ namespace TouchCast.Interface
         /// </summary>
         public static async void DoDisconnection()
         {
-            await Task.Run((() =>
+            await Task.Run(() =>
             {
                 disconnect_device();
-            }));
+            });
         }
     }
 }
