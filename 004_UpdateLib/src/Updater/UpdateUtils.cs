@@ -10,7 +10,7 @@ namespace UpdateLib.Updater
 {
   public static class UpdateUtils
   {
-    private static string _version => ServerAddress + "/version/touchcast";
+    private static string _versionUrl => ServerAddress + "/version/touchcast";
 
     public static bool Finalize = false;
 
@@ -31,25 +31,25 @@ namespace UpdateLib.Updater
 
     private static bool IsNewer(string version)
     {
-      var parts1 = MyVersion().Split('.');
-      var parts2 = version.Split('.');
+      var myParts = MyVersion().Split('.');
+      var newParts = version.Split('.');
 
-      int[] int1 = PartsToInt(parts1);
-      int[] int2 = PartsToInt(parts2);
+      int[] myNumbers = PartsToInt(myParts);
+      int[] newNumbers = PartsToInt(newParts);
 
-      if (int2[0] > int1[0])
+      if (newNumbers[0] > myNumbers[0])
         return true;
 
-      if (int2[0] < int1[0])
+      if (newNumbers[0] < myNumbers[0])
         return false;
 
-      if (int2[1] > int1[1])
+      if (newNumbers[1] > myNumbers[1])
         return true;
 
-      if (int2[1] < int1[1])
+      if (newNumbers[1] < myNumbers[1])
         return false;
 
-      if (int2[2] > int1[2])
+      if (newNumbers[2] > myNumbers[2])
         return true;
 
       return false;
@@ -93,12 +93,12 @@ namespace UpdateLib.Updater
 
     public static void EnsureCleanDownloadFolder()
     {
-      var tmpPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "TouchCast");
+      var touchCastDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "TouchCast");
 
-      if (!Directory.Exists(tmpPath))
-        Directory.CreateDirectory(tmpPath);
+      if (!Directory.Exists(touchCastDataPath))
+        Directory.CreateDirectory(touchCastDataPath);
 
-      var appDataPath = Path.Combine(tmpPath, "Updater");
+      var appDataPath = Path.Combine(touchCastDataPath, "Updater");
 
       if (!Directory.Exists(appDataPath))
         Directory.CreateDirectory(appDataPath);
@@ -130,7 +130,7 @@ namespace UpdateLib.Updater
       {
         using (var wc = new WebClient())
         {
-          var reply = wc.DownloadString(_version);
+          var reply = wc.DownloadString(_versionUrl);
 
           return JsonConvert.DeserializeObject<AppVersion>(reply).version ?? "0.0";
         }
